@@ -14,7 +14,7 @@ public class GameManager : MonoBehaviour
     private float smoothness = 0.05f;
     private Color lerpedColor = Color.white;
 
-    private bool AreGhostsFrightened = true;
+    private bool AreGhostsFrightened = false;
 
     public delegate void GhostFrightened();
     public static event GhostFrightened OnGhostsFrightened;
