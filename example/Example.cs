@@ -168,14 +168,8 @@ public static class Example
         return source;
     }
 
-    static ParticleSystem Particle(string name) => Make(name, Vector3.zero).AddComponent<ParticleSystem>();
-
-    static T Text<T>(string name, string text) where T : Component, new()
-    {
-        T made = Make(name, Vector3.zero).AddComponent<T>();
-        typeof(T).GetField("text").SetValue(made, text);
-        return made;
-    }
+    // A new object holding one component.
+    static T Make<T>(string name) where T : Component, new() => Make(name, Vector3.zero).AddComponent<T>();
 
     // Sets a private serialized field, as the engine's scene loader does.
     static void Serialize(object target, string field, object value)
@@ -201,7 +195,7 @@ public static class Example
         Camera view = camera.AddComponent<Camera>();
         view.orthographic = true;
         view.orthographicSize = 10;
-        BorderWithScript border = Make("Border", Vector3.zero).AddComponent<BorderWithScript>();
+        BorderWithScript border = Make<BorderWithScript>("Border");
         border.SizeX = 0.95f;
         border.SizeY = 0.6f;
 
@@ -213,10 +207,12 @@ public static class Example
         gm.FrightenedMusic = Sound(manager, 100);
         gm.VictorySound = Sound(manager);
         gm.CookieSoundEffect = Sound(manager);
-        gm.GhostGateParticle = Particle("GhostGateParticle");
-        gm.ScoreText = Text<TextMeshProUGUI>("Score", "0");
-        gm.LivesText = Text<TextMeshProUGUI>("Lives", "x3");
-        FpsText = Text<Text>("FPS", "");
+        gm.GhostGateParticle = Make<ParticleSystem>("GhostGateParticle");
+        gm.ScoreText = Make<TextMeshProUGUI>("Score");
+        gm.ScoreText.text = "0";
+        gm.LivesText = Make<TextMeshProUGUI>("Lives");
+        gm.LivesText.text = "x3";
+        FpsText = Make<Text>("FPS");
         Serialize(gm, "_fpsText", FpsText);
 
         GameObject input = Make("Input", Vector3.zero);
@@ -230,20 +226,20 @@ public static class Example
         Hero.HitSound = Sound(hero);
         Hero.DeathSound = Sound(hero);
         Hero.EatSound = Sound(hero);
-        Hero.EatGhostParticle = Particle("EatGhostParticle");
-        Hero.Score100 = Particle("Score100");
-        Hero.Score400 = Particle("Score400");
-        Hero.Score800 = Particle("Score800");
-        Hero.Score1200 = Particle("Score1200");
-        Hero.Score1600 = Particle("Score1600");
-        Hero.Camera = Make("CM vcam", Vector3.zero).AddComponent<CinemachineVirtualCamera>();
+        Hero.EatGhostParticle = Make<ParticleSystem>("EatGhostParticle");
+        Hero.Score100 = Make<ParticleSystem>("Score100");
+        Hero.Score400 = Make<ParticleSystem>("Score400");
+        Hero.Score800 = Make<ParticleSystem>("Score800");
+        Hero.Score1200 = Make<ParticleSystem>("Score1200");
+        Hero.Score1600 = Make<ParticleSystem>("Score1600");
+        Hero.Camera = Make<CinemachineVirtualCamera>("CM vcam");
         hero.AddComponent<CinemachineImpulseSource>();
         GameObject model = Make("Model", Vector3.zero, hero.transform);
         model.AddComponent<Animator>();
         model.AddComponent<EatScript>();
         DeathParticlePlayer death = model.AddComponent<DeathParticlePlayer>();
-        death.ParticleToPlay = Particle("DeathParticle");
-        death.FinalDeathParticle = Particle("FinalDeathParticle");
+        death.ParticleToPlay = Make<ParticleSystem>("DeathParticle");
+        death.FinalDeathParticle = Make<ParticleSystem>("FinalDeathParticle");
         GameObject hitbox = Make("PelletHitbox", Vector3.zero, model.transform);
         Sphere(hitbox, 0.6f, true).enabled = false;
         PelletHitboxHandler handler = hitbox.AddComponent<PelletHitboxHandler>();
@@ -269,7 +265,7 @@ public static class Example
             ghost.GhostHaloRenderer = Make("Halo", Vector3.zero, ghostModel.transform).AddComponent<Renderer>();
             ghost.GhostColor = ghost.GhostHaloColor = colors[i];
         }
-        InkyTracker tracker = Make("InkyTracker", Vector3.zero).AddComponent<InkyTracker>();
+        InkyTracker tracker = Make<InkyTracker>("InkyTracker");
         tracker.PacManTransform = hero.transform;
         tracker.BlinkyTransform = Ghosts[0].transform;
         Ghosts[0].TrackingPoint = hero.transform;

@@ -45,12 +45,18 @@ public class JobTests : System.IDisposable
         Example.Run(3);
     }
 
-    // Once the ghosts are out, the hero heads right and a super pellet lies in its way.
+    // Once the ghosts are out, the hero heads right and eats a super pellet.
     static void Frighten()
     {
         Play(7);
         Example.Command("right");
         Wait(0.1f);
+        FeedSuperPellet();
+    }
+
+    // A super pellet lies in the moving hero's way.
+    static void FeedSuperPellet()
+    {
         GameObject.FindGameObjectsWithTag("SuperPellet")[0].transform.position = Hero.transform.position;
         Wait(0.15f);
     }
@@ -301,8 +307,7 @@ public class JobTests : System.IDisposable
         Frighten();
         Wait(1.5f);
         Assert.Equal(8, GameManager.SecondsRemaining);
-        GameObject.FindGameObjectsWithTag("SuperPellet")[0].transform.position = Hero.transform.position;
-        Wait(0.15f);
+        FeedSuperPellet();
         Assert.Equal(9, GameManager.SecondsRemaining);
         Wait(2);
         Assert.Equal(7, GameManager.SecondsRemaining);
