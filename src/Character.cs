@@ -91,7 +91,8 @@ public class Character : MonoBehaviour
     {
         // Animator speed 0 freezes the current pose; UnStop sets it back to 1.
         animator.speed = 0;
-        PrevSpeed = Speed;
+        // A freeze during a freeze keeps the speed held before the first one.
+        if (!Stopped) PrevSpeed = Speed;
         StopCoroutine(RotateCharacter());
         Speed = 0;
         Stopped = true;

@@ -46,7 +46,7 @@ public class GhostController : Character
         CanMove = false;
         collider.enabled = false;
         transform.position = SpawnZone.position;
-        transform.rotation = new Quaternion (0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
         CurrentDirection = SwipeDetection.Directions.UP;
         // Both directions are reset so every spawn starts facing and checking the same way.
         LastRotationDirection = SwipeDetection.Directions.UP;
@@ -185,14 +185,14 @@ public class GhostController : Character
         {
                 // Near-zero velocity on both axes means the ghost is blocked. For example, after
                 // an UP turn with TrackingPoint at x 3 and the ghost at x 1, it picks RIGHT. After
-                // a sideways turn with TrackingPoint at z 2 and the ghost at z 5, it picks UP.
+                // a sideways turn with TrackingPoint at z 2 and the ghost at z 5, it picks DOWN.
                 if (vertical)
                 {
                     CurrentDirection = TrackingPoint.position.x > transform.position.x ?  SwipeDetection.Directions.RIGHT : SwipeDetection.Directions.LEFT;
                 }
                 else
                 {
-                    CurrentDirection = TrackingPoint.position.z < transform.position.z ? SwipeDetection.Directions.UP : SwipeDetection.Directions.DOWN;
+                    CurrentDirection = TrackingPoint.position.z > transform.position.z ? SwipeDetection.Directions.UP : SwipeDetection.Directions.DOWN;
                 }
                 base.FixedUpdate();
         }
@@ -201,12 +201,11 @@ public class GhostController : Character
         {
             DelayFrames = 0;
 
-            // About every 21 steps the pick is redone with the opposite comparisons. The same
-            // positions as above now give LEFT for the vertical case and DOWN for the sideways
-            // case.
+            // About every 21 steps the same pick is redone, so a ghost that is not blocked also
+            // turns toward TrackingPoint.
             if (vertical)
             {
-                CurrentDirection = TrackingPoint.position.x < transform.position.x ?  SwipeDetection.Directions.RIGHT : SwipeDetection.Directions.LEFT;
+                CurrentDirection = TrackingPoint.position.x > transform.position.x ?  SwipeDetection.Directions.RIGHT : SwipeDetection.Directions.LEFT;
             }
             else
             {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.InputSystem;
 
 public class SwipeDetection : MonoBehaviour
 {
@@ -29,16 +30,26 @@ public class SwipeDetection : MonoBehaviour
     {
         InputManager.OnStartTouch += SwipeStart;
         InputManager.OnEndTouch += SwipeEnd;
-        InputManager.playerControls.MoveWithKeyboard.Move.started += ctx => isMoving = true;
-        InputManager.playerControls.MoveWithKeyboard.Move.canceled += ctx => isMoving = false;
+        InputManager.playerControls.MoveWithKeyboard.Move.started += MoveStarted;
+        InputManager.playerControls.MoveWithKeyboard.Move.canceled += MoveCanceled;
     }
 
     private void OnDisable()
     {
         InputManager.OnStartTouch -= SwipeStart;
         InputManager.OnEndTouch -= SwipeEnd;
-        InputManager.playerControls.MoveWithKeyboard.Move.started -= ctx => isMoving = true;
-        InputManager.playerControls.MoveWithKeyboard.Move.canceled -= ctx => isMoving = false;
+        InputManager.playerControls.MoveWithKeyboard.Move.started -= MoveStarted;
+        InputManager.playerControls.MoveWithKeyboard.Move.canceled -= MoveCanceled;
+    }
+
+    private void MoveStarted(InputAction.CallbackContext ctx)
+    {
+        isMoving = true;
+    }
+
+    private void MoveCanceled(InputAction.CallbackContext ctx)
+    {
+        isMoving = false;
     }
 
     private void SwipeStart(Vector2 position, float time)

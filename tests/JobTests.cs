@@ -162,6 +162,11 @@ public class JobTests : System.IDisposable
         Wait(2.7f);
         AssertNear(new Vector3(0, 1.2f, 4), ghost.transform.position);
         Assert.Equal("Spawning", ghost.animator.state);
+        // A second freeze during the first ends at the speeds held before them.
+        Hero.CallStopEverything(0.3f);
+        Hero.CallStopEverything(0.3f);
+        Wait(0.4f);
+        Assert.Equal((5, 2), (Hero.Speed, Example.Ghosts[1].Speed));
     }
 
     [Fact]
@@ -197,6 +202,13 @@ public class JobTests : System.IDisposable
         Assert.InRange(blinky.transform.position.x, -8, -1);
         Assert.Equal(4, blinky.transform.position.z, 0.01f);
         AssertNear(Hero.transform.position - blinky.transform.position, Object.FindObjectOfType<InkyTracker>().transform.position);
+        // Held still near the end of its corridor, it then turns down toward the hero, and along the hero's corridor to it.
+        Wait(1.05f);
+        Hero.CallStopEverything(0.3f);
+        Wait(0.6f);
+        Assert.True(blinky.transform.position.z < 3.5f, blinky.transform.position.ToString());
+        Wait(2);
+        Assert.Equal("x2", Gm.LivesText.text);
     }
 
     [Fact]
@@ -230,7 +242,8 @@ public class JobTests : System.IDisposable
         Wait(1.5f);
         AssertNear(new Vector3(0, 1.2f, 4), Example.Ghosts[0].transform.position);
         Assert.Equal(Color.white, Shader.GetGlobalColor("LightColor"));
-        // Yellow comes at 30 seconds of main music.
+        // Yellow comes at 30 seconds of main music; the characters stay frozen, so the ghosts don't catch the idle hero first.
+        Hero.CallStopEverything(33);
         Wait(32.3f);
         Color light = Shader.GetGlobalColor("LightColor");
         Assert.True(Vector3.Distance(new Vector3(light.r, light.g, light.b), new Vector3(1, 0.92f, 0.016f)) < 0.1f, light.ToString());
