@@ -86,7 +86,7 @@ public class Character : MonoBehaviour
         OnStopEverything(seconds);
     }
 
-    //Called By Pellet Hitbox Handler And PacManController When Eating Ghosts
+    //Called By Pellet Hitbox Handler And PlayerController When Eating Ghosts
     private void Stop(float seconds)
     {
         // Animator speed 0 freezes the current pose; UnStop sets it back to 1.
@@ -229,7 +229,7 @@ public class Character : MonoBehaviour
 
         // Heading and target yaw come from CurrentDirection as it is when the coroutine starts.
         DirectionToGo = DirectionToVector(CurrentDirection);
-        RotationToGo = SetPlayerDirection(CurrentDirection);
+        RotationToGo = DirectionToRotation(CurrentDirection);
 
         int CurrentRotation = CalculateAngle();
 
@@ -258,7 +258,7 @@ public class Character : MonoBehaviour
     //Calculates Angle For Some Reason
     private int CalculateAngle()
     {
-        // Maps the yaw from the 0 to 360 range into -180 to 180 so it matches SetPlayerDirection's
+        // Maps the yaw from the 0 to 360 range into -180 to 180 so it matches DirectionToRotation's
         // targets: 270 becomes -90, and 180 stays 180.
         int Angle = (int) transform.localEulerAngles.y;
         Angle = Angle > 180 ? Angle - 360 : Angle;
@@ -271,7 +271,7 @@ public class Character : MonoBehaviour
     }
 
     //Directions to Rotation;
-    private float SetPlayerDirection(SwipeDetection.Directions context)
+    private float DirectionToRotation(SwipeDetection.Directions context)
     {
         float TempDirection;
 
