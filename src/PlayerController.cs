@@ -25,11 +25,11 @@ public class PlayerController : Character
     /// Position recorded at Start and restored by ResetPacman.
     /// </summary>
     private Vector3 SpawnLocation;
-    private bool lastCanMove;
+    private bool lastIsIdle;
     /// <summary>
     /// Ghosts eaten during the current fright; reset to 0 when the fright ends.
     /// </summary>
-    private int ScoreToAdd = 0;
+    private int GhostsEaten = 0;
     public ParticleSystem Score100;
     public ParticleSystem Score400;
     public ParticleSystem Score800;
@@ -67,7 +67,7 @@ public class PlayerController : Character
 
     private void SetEatSoundPitchTo1() {
         EatSound.pitch = 1f;
-        ScoreToAdd = 0;
+        GhostsEaten = 0;
     }
 
     private void ResetPacman() {
@@ -98,19 +98,19 @@ public class PlayerController : Character
     private void SuperPelletEaten() {
         // Chain index 0 is the 100-point entry used for the super pellet itself.
         ParticleSystem particles = ScoreParticles(0);
-        particles.transform.position = transform.position + new Vector3(0,1,0);
+        particles.transform.position = transform.position + Vector3.up;
         GameManager.AddScore(100);
         particles.Play();
     }
     //Sets Idle Animation If Not Moving
-    private void SetIdleAnim(bool canMove) {
-        // The animator is touched only when the state changes. canMove is true when the hero
+    private void SetIdleAnim(bool isIdle) {
+        // The animator is touched only when the state changes. isIdle is true when the hero
         // stands still, which sets IsMoving to false.
-        if (lastCanMove != canMove) {
+        if (lastIsIdle != isIdle) {
 
-            lastCanMove =  canMove;
+            lastIsIdle =  isIdle;
         
-            if (!canMove) {
+            if (!isIdle) {
                 animator.SetBool("IsMoving", true);
             }
             else {
@@ -147,8 +147,7 @@ public class PlayerController : Character
                         Vector3 RelativePos = GhostPos - transform.position;
                         // Flattening y keeps the hero turning only around the vertical axis.
                         RelativePos.y = 0;
-                        Quaternion Rotation = Quaternion.LookRotation(RelativePos);              
-                        transform.rotation = Rotation;
+                        transform.rotation = Quaternion.LookRotation(RelativePos);
 
                         script.TeleportToSpawnZone();
                         script.OnDisabledFrightened();
@@ -169,12 +168,12 @@ public class PlayerController : Character
                         EatGhostParticle.Play();
                         
                         //Plays Merged Particle On Ghost Death
-                        ScoreToAdd += 1;
-                        // ScoreToAdd rises before the lookup, so the first ghost pays 400, then
+                        GhostsEaten += 1;
+                        // GhostsEaten rises before the lookup, so the first ghost pays 400, then
                         // 800 and 1200, and 1600 for the fourth and every later one.
-                        ParticleSystem particles = ScoreParticles(ScoreToAdd);
-                        particles.transform.position = transform.position + new Vector3(0,1,0);
-                        GameManager.AddScore(ScoreIntToActualScore(ScoreToAdd));
+                        ParticleSystem particles = ScoreParticles(GhostsEaten);
+                        particles.transform.position = transform.position + Vector3.up;
+                        GameManager.AddScore(ScoreIntToActualScore(GhostsEaten));
                         particles.Play();
 
 
