@@ -102,7 +102,6 @@ public class GhostController : Character
 
     private void OnCollisionEnter(Collision collision)
     {
-       GameObject collided = collision.gameObject;            
         // After the first contact with another ghost, physics ignores that pair for good, so
         // ghosts pass through one another.
         if(collision.gameObject.tag == "Ghost") {
@@ -221,7 +220,7 @@ public class GhostController : Character
         {
             // Zeroing velocity here keeps a waiting ghost from drifting, since
             // Character.FixedUpdate is skipped.
-            rb.velocity = new Vector3(0, 0, 0);
+            rb.velocity = Vector3.zero;
         }
     }
 }
