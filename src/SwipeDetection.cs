@@ -71,8 +71,7 @@ public class SwipeDetection : MonoBehaviour
         {
             Debug.DrawLine(startPosition, endPosition, Color.red, 5f);
 
-            Vector3 direction = endPosition - startPosition;
-            Vector2 direction2D = new Vector2(direction.x, direction.y).normalized;
+            Vector2 direction2D = (endPosition - startPosition).normalized;
 
             SwipeDirection(direction2D);
         }
